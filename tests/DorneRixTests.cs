@@ -19,15 +19,16 @@ namespace Tests
         static (string output, string[] deleted, string[] keys) Run(string args, string lang, params string[] keys)
         {
             string dir = Mono.TempDir();
+            string Shortcut(string tag) => Path.Combine(dir, @"c:\users\public\desktop\" + tag + ".lnk");
             File.WriteAllText(Path.Combine(dir, @"c:\windows\help\oem\scripts\hphas.xml"),
                 "<root><HPHAS>" + string.Concat(Tags.Select(t => $"<{t}>{t}</{t}>")) + "</HPHAS></root>");
             foreach (string tag in Tags)
-                File.WriteAllText(Path.Combine(dir, @"c:\users\public\desktop\" + tag + ".lnk"), "");
+                File.WriteAllText(Shortcut(tag), "");
             File.WriteAllLines(Path.Combine(dir, "HKEY_LOCAL_MACHINE.txt"), keys);
             var (code, output) = Mono.Run(Path.Combine(Mono.Bin, "DorneRix.exe"), args, dir,
                 new Dictionary<string, string> { ["LANG"] = lang });
             Assert.Equal(0, code);
-            return (output, Tags.Where(t => !File.Exists(Path.Combine(dir, @"c:\users\public\desktop\" + t + ".lnk"))).ToArray(),
+            return (output, Tags.Where(t => !File.Exists(Shortcut(t))).ToArray(),
                 File.ReadAllLines(Path.Combine(dir, "HKEY_LOCAL_MACHINE.txt")));
         }
 

@@ -1,30 +1,32 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Xunit;
 
 namespace Tests
 {
     public class HPInstallerTests
     {
-        // The settings of App.config; a test changes some and leaves a key out with null.
+        // Runs HPInstaller.exe from a new folder beside the stand-in setup.exe, with the shipped
+        // HPInstaller.exe.config changed by the settings given; a null value leaves the key out.
         static (int code, string[] lines) Run(string args, Dictionary<string, string> settings, string exitCode = "0")
         {
-            var config = new Dictionary<string, string>
-            {
-                ["appName"] = "setup.exe", ["silentArgs"] = "/s", ["normalArgs"] = "/log",
-                ["successCode"] = "0", ["cancelCode"] = "2",
-                ["runOnSuccessApp"] = "", ["runOnSuccessAppArgs"] = "", ["preLaunchApp"] = "", ["preLaunchAppArgs"] = "",
-            };
-            foreach (var pair in settings)
-                config[pair.Key] = pair.Value;
             string dir = Mono.TempDir();
-            foreach (string exe in new[] { "HPInstaller.exe", "setup.exe" })
-                File.Copy(Path.Combine(Mono.Bin, exe), Path.Combine(dir, exe));
-            File.WriteAllText(Path.Combine(dir, "HPInstaller.exe.config"),
-                "<configuration><appSettings>"
-                + string.Concat(config.Where(p => p.Value != null).Select(p => $"<add key=\"{p.Key}\" value=\"{p.Value}\" />"))
-                + "</appSettings></configuration>");
+            foreach (string file in new[] { "HPInstaller.exe", "HPInstaller.exe.config", "setup.exe" })
+                File.Copy(Path.Combine(Mono.Bin, file), Path.Combine(dir, file));
+            string configFile = Path.Combine(dir, "HPInstaller.exe.config");
+            XDocument config = XDocument.Load(configFile);
+            var changes = new Dictionary<string, string> { ["normalArgs"] = "/log", ["cancelCode"] = "2" };
+            foreach (var pair in changes.Concat(settings))
+            {
+                XElement add = config.Descendants("add").Single(e => (string)e.Attribute("key") == pair.Key);
+                if (pair.Value == null)
+                    add.Remove();
+                else
+                    add.SetAttributeValue("value", pair.Value);
+            }
+            config.Save(configFile);
             var (code, output) = Mono.Run(Path.Combine(dir, "HPInstaller.exe"), args, dir,
                 new Dictionary<string, string> { ["SETUP_EXIT_CODE"] = exitCode });
             return (code & 0xFF, output.Split(new[] { '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
