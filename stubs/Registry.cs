@@ -52,6 +52,11 @@ namespace Microsoft.Win32
             File.WriteAllLines(Store, lines.Where(l => !Same(l, key) && !l.StartsWith(key + "\t", StringComparison.OrdinalIgnoreCase)).ToArray());
         }
 
+        public void Close()
+        {
+            hkey.Dispose();
+        }
+
         public object GetValue(string name)
         {
             string prefix = path + "\t" + name + "\t";

@@ -36,8 +36,10 @@ namespace DorneRix
                     String Path = @"SOFTWARE\Microsoft\Assistance\Client\1.0\Namespaces\OEM\TopicProperties";
                     // Checks read-only first so that a missing OEM key skips both registry steps
                     // without an exception.
-                    if (Registry.LocalMachine.OpenSubKey(Path) != null)
+                    RegistryKey oemKey = Registry.LocalMachine.OpenSubKey(Path);
+                    if (oemKey != null)
                     {
+                        oemKey.Close();
                         Type keyType = typeof(Microsoft.Win32.RegistryKey);
                         RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(Path,true);
                         // Reads the private "hkey" field of RegistryKey by reflection to get the
@@ -55,6 +57,7 @@ namespace DorneRix
                             registryKey.DeleteSubKey(@"mshelp://help/?id=escalation");
                             registryKey.DeleteSubKey(@"mshelp://help/?id=home");
                         }
+                        registryKey.Close();
 
                         //Main Key
                         Path = @"SOFTWARE\Microsoft\Assistance\Client\1.0\Namespaces\OEM";
@@ -70,6 +73,7 @@ namespace DorneRix
                             // DeleteSubKey refuses a key that still has subkeys.
                             registryKey2.DeleteSubKey(@"TopicProperties");
                         }
+                        registryKey2.Close();
                     }
                 }
                 catch (Exception ex)
