@@ -46,7 +46,6 @@ namespace DorneRix
                         // native handle that RegDisableReflectionKey needs.
                         FieldInfo fieldInfo = keyType.GetField("hkey", BindingFlags.Instance | BindingFlags.NonPublic);
                         SafeHandle handle = (SafeHandle)fieldInfo.GetValue(registryKey);
-                        IntPtr INTPRT = (IntPtr)handle.DangerousGetHandle();
                         int iResult = RegDisableReflectionKey(handle.DangerousGetHandle());
                         // RegDisableReflectionKey returns zero on success; the entries are deleted
                         // only after reflection is disabled for this key.
@@ -61,11 +60,8 @@ namespace DorneRix
 
                         //Main Key
                         Path = @"SOFTWARE\Microsoft\Assistance\Client\1.0\Namespaces\OEM";
-                        Type keyType2 = typeof(Microsoft.Win32.RegistryKey);
                         RegistryKey registryKey2 = Registry.LocalMachine.OpenSubKey(Path, true);
-                        FieldInfo fieldInfo2 = keyType2.GetField("hkey", BindingFlags.Instance | BindingFlags.NonPublic);
-                        SafeHandle handle2 = (SafeHandle)fieldInfo2.GetValue(registryKey2);
-                        IntPtr INTPRT2 = (IntPtr)handle2.DangerousGetHandle();
+                        SafeHandle handle2 = (SafeHandle)fieldInfo.GetValue(registryKey2);
                         int iResult2 = RegDisableReflectionKey(handle2.DangerousGetHandle());
                         if (iResult2 == 0)
                         {
@@ -92,17 +88,17 @@ namespace DorneRix
             try
             {
                 XmlDocument xDoc = new XmlDocument();
-                string hpshortcu = getZendadorLanguage();
+                string language = getZendadorLanguage();
                 string xmlFile = @"c:\windows\help\oem\scripts\hphas.xml";
                 xDoc.Load(xmlFile);
                 // The path is relative to the root element: an HPHAS element whose child is named
                 // by the language tag, for example "HPHAS/en-US".
-                if (xDoc.DocumentElement.SelectSingleNode("HPHAS/" + hpshortcu) != null)
+                if (xDoc.DocumentElement.SelectSingleNode("HPHAS/" + language) != null)
                 {
-                    string z = xDoc.DocumentElement.SelectSingleNode("HPHAS/" + hpshortcu).InnerText;
+                    string shortcutName = xDoc.DocumentElement.SelectSingleNode("HPHAS/" + language).InnerText;
                     // The node text is the shortcut's file name without the ".lnk" extension on
                     // the shared desktop.
-                    string dfile = @"c:\users\public\desktop\" + z + ".lnk";
+                    string dfile = @"c:\users\public\desktop\" + shortcutName + ".lnk";
                     if (File.Exists(dfile))
                     {
                         File.Delete(dfile);
@@ -137,7 +133,6 @@ namespace DorneRix
         {
             try
             {
-                System.Threading.Thread th = System.Threading.Thread.CurrentThread;
                 CultureInfo culture = System.Globalization.CultureInfo.CurrentUICulture;
                 string language = culture.Name.ToLower();
                 if (language != "")
